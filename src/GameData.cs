@@ -3,7 +3,6 @@ using System.Collections;
 using LitJson;
 using System.IO;
 using GooglePlayGames;
-using GooglePlayGames.BasicApi;
 using UnityEngine.SocialPlatforms;
 
 /// <summary>

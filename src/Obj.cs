@@ -108,6 +108,7 @@ public class Obj : MonoBehaviour {
 
 		//Set splitter lasers
 		if (splitter == true) {
+			managerObj = GameObject.Find ("Manager");
 			int i = 0;
 			foreach(Transform child in transform)
 			{
@@ -269,7 +270,7 @@ public class Obj : MonoBehaviour {
 	public void PortalHit (string col) {
 		if (portal == true) {
 			if (portalOtherSet == false) {
-				managerObj.SendMessage("SfxPlay", "PORTAL-HIT");
+				managerObj.SendMessage("SfxPlay", "PORTAL");
 				foreach (GameObject gameObj in FindObjectsOfType(typeof(GameObject))) {
 					if (gameObj != gameObject) {
 						if (gameObj.name == name) {

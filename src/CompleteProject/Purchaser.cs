@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Purchasing;
-using UnityEngine.Purchasing.Security;
 
 namespace CompleteProject {
 	// Deriving the Purchaser class from IStoreListener enables it to receive messages from Unity Purchasing.
