@@ -105,10 +105,13 @@ public static class Program {
 		}
 	}
 
-	//The nth object of a name (from 1), active ones only or any
+	//The nth object of a name, which may hold spaces (n from 1, by default 1), active ones only or any
 	static GameObject Nth (string[] w, bool activeOnly) {
-		int n = w.Length > 2 ? int.Parse(w[2]) : 1;
-		return Engine.objects.Where(g => g.name == w[1] && (activeOnly == false || g.activeInHierarchy)).ElementAtOrDefault(n - 1);
+		int n;
+		bool numbered = w.Length > 2 && int.TryParse(w[w.Length - 1], out n);
+		string name = string.Join(" ", w.Skip(1).Take(w.Length - (numbered ? 2 : 1)));
+		n = numbered ? int.Parse(w[w.Length - 1]) : 1;
+		return Engine.objects.Where(g => g.name == name && (activeOnly == false || g.activeInHierarchy)).ElementAtOrDefault(n - 1);
 	}
 
 	static void Show (GameObject g) {
