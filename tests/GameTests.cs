@@ -126,10 +126,16 @@ public class GameTests : Play {
 		Step("right");
 		Run("click MenuBtn", "click RestartBtn", "wait 2.1");
 		Assert.Equal(new Vector3(0, 1, 0), Pos("A001"));
-		Assert.Contains("Interstitial shown", log.ToString());
-		Assert.Equal(3, log.ToString().Split("Request Ad").Length - 1);
 		Run("click MenuBtn", "click ExitBtn", "wait 1.1");
 		Assert.NotNull(GameObject.Find("ManagerMenu"));
+	}
+
+	[Fact]
+	public void InterstitialIsRequestedAtStartShownOnRestartAndRequestedAgain () {
+		StartLevel(1);
+		Assert.EndsWith("Request Ad\nDesign event: Game Start 1\n", log.ToString());
+		Run("click MenuBtn", "click RestartBtn", "wait 1.6");
+		Assert.EndsWith("Interstitial shown: YOUR_AD_UNIT_ID\nRequest Ad\n", log.ToString());
 	}
 
 	[Fact]
