@@ -95,10 +95,8 @@ namespace UnityEngine {
 		public GameObject gameObject { get { return owner; } }
 		public Transform transform { get { return owner.transform; } }
 		public override string name { get { return owner.name; } set { owner.name = value; } }
-		public string tag { get { return owner.tag; } }
 		public T GetComponent<T> () { return owner.GetComponent<T>(); }
 		public T[] GetComponents<T> () { return owner.GetComponents<T>(); }
-		public void SendMessage (string methodName, object value) { owner.SendMessage(methodName, value); }
 	}
 
 	public class Behaviour : Component {
@@ -180,7 +178,7 @@ namespace UnityEngine {
 				found = false;
 				foreach (GameObject g in objects.ToArray()) {
 					foreach (MonoBehaviour b in g.components.OfType<MonoBehaviour>().ToArray()) {
-						if (!b.started && !b.destroyed && b.enabled && g.activeInHierarchy && objects.Contains(g)) {
+						if (!b.started && !b.destroyed && b.enabled && g.activeInHierarchy) {
 							b.started = true;
 							found = true;
 							Call(b, "Start");
@@ -258,7 +256,7 @@ namespace UnityEngine {
 		}
 	}
 
-	public enum RuntimePlatform { WindowsPlayer, LinuxPlayer, Android, IPhonePlayer }
+	public enum RuntimePlatform { LinuxPlayer, Android }
 
 	public static class Application {
 		public static string persistentDataPath;
