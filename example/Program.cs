@@ -107,10 +107,12 @@ public static class Program {
 
 	//The nth object of a name, which may hold spaces (n from 1, by default 1), active ones only or any
 	static GameObject Nth (string[] w, bool activeOnly) {
-		int n;
+		int n = 1;
 		bool numbered = w.Length > 2 && int.TryParse(w[w.Length - 1], out n);
 		string name = string.Join(" ", w.Skip(1).Take(w.Length - (numbered ? 2 : 1)));
-		n = numbered ? int.Parse(w[w.Length - 1]) : 1;
+		if (numbered == false) {
+			n = 1;
+		}
 		return Engine.objects.Where(g => g.name == name && (activeOnly == false || g.activeInHierarchy)).ElementAtOrDefault(n - 1);
 	}
 
