@@ -221,10 +221,9 @@ public static class Program {
 		Btns(m, canvas, "SkipToggle", "LeftBtn", "RightBtn", "UpBtn", "DownBtn", "MenuBtn", "EditorBtn");
 	}
 
-	//The shipped level files, bundled as Unity bundles TextAssets; a level with no file is empty
+	//The shipped level files, bundled as Unity bundles TextAssets
 	static string LevelText (int level) {
-		string path = Path.Combine(AppContext.BaseDirectory, "levels", "lvl" + level + ".json");
-		return File.Exists(path) ? File.ReadAllText(path) : "{\"objects\":[]}";
+		return File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "levels", "lvl" + level + ".json"));
 	}
 
 	static void Prefabs () {

@@ -87,14 +87,14 @@ public class GameTests : Play {
 		Run("wait 4");
 		Assert.Equal("2", Text("LevelNo"));
 
-		StartLevel(6, 1);
+		StartLevel(6);
 		Run("key .", "wait 5");
 		Assert.True(GameObject.Find("RateTip").activeSelf);
 		Run("click rateTipOkay", "wait 4.1");
 		Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=com.example.games.intoTheSky", log.ToString());
 		Assert.Equal("7", Text("LevelNo"));
 
-		StartLevel(70, 1);
+		StartLevel(70);
 		Run("key .", "wait 5");
 		Assert.True(GameObject.Find("FinishedGame").activeSelf);
 		Run("click finishedGameClose", "wait 4.1");

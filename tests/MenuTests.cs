@@ -94,7 +94,7 @@ public class MenuTests : Play {
 	[Fact]
 	public void SignsInAtBootAndReportsTheLevel10Achievement () {
 		Assert.Contains("My ID: local-player", log.ToString());
-		StartLevel(10, 1);
+		StartLevel(10);
 		Run("key .");
 		Assert.Contains("Achievement reported: ACHIEVEMENT_ID_LEVEL_10", log.ToString());
 	}

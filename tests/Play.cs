@@ -48,11 +48,8 @@ public abstract class Play : IDisposable {
 
 	protected string Save { get { return File.ReadAllText(Path.Combine(dir, "gD.json")); } }
 
-	/// <summary>Opens a level from its button in the menu, the levels before it passed; the level file of another level may stand in for it.</summary>
-	protected void StartLevel (int level, int from = 0) {
-		if (from > 0) {
-			File.Copy(Path.Combine(dir, "lvl" + from + ".json"), Path.Combine(dir, "lvl" + level + ".json"), true);
-		}
+	/// <summary>Opens a level from its button in the menu, the levels before it passed.</summary>
+	protected void StartLevel (int level) {
 		if (level > 1) {
 			Data.SetLevelPassed(level - 1);
 			Program.Boot(dir);
