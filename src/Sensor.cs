@@ -19,6 +19,9 @@ public class Sensor : MonoBehaviour {
 		if (!hinge) {
 			hinge = GetComponent<HingeJoint>();
 		}
+		if (!mat) {
+			mat = GetComponent<Renderer>().material;
+		}
 
 		motor = hinge.motor;
 
