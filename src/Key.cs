@@ -8,6 +8,6 @@ public class Key : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		transform.Rotate(transform.up * 50 * Time.deltaTime); 
+		transform.Rotate(Vector3.up * 50 * Time.deltaTime); 
 	}
 }
