@@ -169,9 +169,10 @@ public class Manager : MonoBehaviour {
 				double x = Math.Round(mP.x);
 				double y = Math.Round(mP.z);
 				
-				// editOffset is editSizeX - 1, so a wide piece must start far enough from the edge
-				// to fit. For example, sX = 3 gives offset 2, so x and z may range from 0 to 12
-				// and the piece covers up to cell 14. The same offset bounds both axes.
+				// editOffset is the larger of editSizeX and editSizeY less 1, so a large piece must
+				// start far enough from the edge to fit. For example, sX = 3 gives offset 2, so x
+				// and z may range from 0 to 12 and the piece covers up to cell 14. The same offset
+				// bounds both axes.
 				if (x >= 0 && x < (gridSize - editOffset) && y >= 0 && y < (gridSize - editOffset) && editSelected != string.Empty){
 					
 					// A piece is placed only if every cell in its footprint on the current layer
@@ -270,15 +271,17 @@ public class Manager : MonoBehaviour {
 				
 				// DestroyImmediate removes the object this frame. LvlSave then no longer finds it
 				// by tag, and the save and reload rebuild all three arrays from what remains.
-				DestroyImmediate(gridG[X,Y,layer]);
-				RefreshEditor();
+				if (X >= 0 && X < gridSize && Y >= 0 && Y < gridSize){
+					DestroyImmediate(gridG[X,Y,layer]);
+					RefreshEditor();
+				}
 				
 			}
 			
 		}else {
 			
 			//Toggle for end
-			if (Input.GetKeyDown(".")){
+			if (Input.GetKeyDown(".") && finished == false){
 				FinishManager();
 			}
 			
@@ -942,8 +945,8 @@ public class Manager : MonoBehaviour {
 		editSelected = name;
 		editSizeX = sX;
 		editSizeY = sY;
-		// Only sX sets the offset. sY affects the footprint but not the edge limit.
-		editOffset = (sX - 1);
+		// The larger of sX and sY sets the offset, so the footprint fits on both axes.
+		editOffset = (Math.Max(sX, sY) - 1);
 	}
 	
 	public void SensorManager(int inc){
@@ -976,8 +979,8 @@ public class Manager : MonoBehaviour {
 	private void FinishManager(){
 		
 		int level = gD.GetLevel();
-		// Setting finished stops player movement in Update and blocks SkipUse, so a level cannot
-		// be finished twice.
+		// Setting finished stops player movement in Update and blocks SkipUse and the finish key,
+		// so a level cannot be finished twice.
 		finished = true;
 		
 		//archievements
@@ -1098,6 +1101,9 @@ public class Manager : MonoBehaviour {
 		
 		string adUnitId = "YOUR_AD_UNIT_ID";
 		
+		if (interstitial != null){
+			interstitial.Destroy();
+		}
 		interstitial = new InterstitialAd(adUnitId);
 		AdRequest request = new AdRequest.Builder().Build();
 		

@@ -17,5 +17,6 @@ namespace GoogleMobileAds.Api {
 			if (loaded) { UnityEngine.Debug.Log("Interstitial shown: " + adUnitId); }
 			loaded = false;
 		}
+		public void Destroy () { loaded = false; }
 	}
 }
