@@ -15,8 +15,7 @@ public class ManagerMenu : MonoBehaviour {
 
 	void Start () {
 		gD = GameObject.Find ("GameData").GetComponent<GameData> ();
-		AudioSource newClick = GetComponent<AudioSource> ();
-		click = newClick;
+		click = GetComponent<AudioSource> ();
 
 		if (gD.GetAds () == false) {
 			adsBtnObj.SetActive (false);

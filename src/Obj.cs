@@ -64,8 +64,6 @@ public class Obj : MonoBehaviour {
 	float crumbleYSpd;
 
 	void Start () {
-		GameObject newManagerObj;
-		
 		name = name.Substring(0, 4);
 		gotoPosition = transform.position;
 
@@ -74,8 +72,7 @@ public class Obj : MonoBehaviour {
 			sensorLight = gameObject.GetComponent<Light>();
 			sensorLens = gameObject.transform.GetChild(0).gameObject;
 
-			newManagerObj = GameObject.Find ("Manager");
-			managerObj = newManagerObj;
+			managerObj = GameObject.Find ("Manager");
 		}
 
 		//Activate Random Tint (Changes look of the object)
@@ -93,8 +90,7 @@ public class Obj : MonoBehaviour {
 					laser = child.gameObject;
 				}
 			}
-			GameObject newNewManagerObj = GameObject.Find ("Manager");
-			managerObj = newNewManagerObj;
+			managerObj = GameObject.Find ("Manager");
 		}
 
 		if (animated == true) {
