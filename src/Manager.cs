@@ -120,33 +120,25 @@ public class Manager : MonoBehaviour {
 			if (Input.GetKeyDown("`")){
 				
 				layer = 0;
-				GameObject temp = GameObject.Find("LayerNo");
-				Text temp2 = temp.GetComponent<Text>();
-				temp2.text = layer.ToString();
+				GameObject.Find("LayerNo").GetComponent<Text>().text = layer.ToString();
 				
 			}
 			if (Input.GetKeyDown("1")){
 				
 				layer = 1;
-				GameObject temp = GameObject.Find("LayerNo");
-				Text temp2 = temp.GetComponent<Text>();
-				temp2.text = layer.ToString();
+				GameObject.Find("LayerNo").GetComponent<Text>().text = layer.ToString();
 				
 			}
 			if (Input.GetKeyDown("2")){
 				
 				layer = 2;
-				GameObject temp = GameObject.Find("LayerNo");
-				Text temp2 = temp.GetComponent<Text>();
-				temp2.text = layer.ToString();
+				GameObject.Find("LayerNo").GetComponent<Text>().text = layer.ToString();
 				
 			}
 			if (Input.GetKeyDown("3")){
 				
 				layer = 3;
-				GameObject temp = GameObject.Find("LayerNo");
-				Text temp2 = temp.GetComponent<Text>();
-				temp2.text = layer.ToString();
+				GameObject.Find("LayerNo").GetComponent<Text>().text = layer.ToString();
 				
 			}
 			
@@ -689,7 +681,6 @@ public class Manager : MonoBehaviour {
 				dObj = JsonMapper.ToObject(jsonImport);
 			}else {
 				//intialise new level
-				List<SaveChildObj> temp = new List<SaveChildObj>();
 				bObj.Add(new SaveBlock(lObj.ToArray()));
 				
 				string jsonString = JsonMapper.ToJson(bObj[0]);
@@ -760,7 +751,6 @@ public class Manager : MonoBehaviour {
 		
 		GameObject[] temp = GameObject.FindGameObjectsWithTag("Obj");
 		for (int i = 0;i < temp.Length; i++){
-			GameObject tempObj = temp[i];
 			List<SaveChildObj> cObj = new List<SaveChildObj>();
 			// The name is cut to four characters, which drops "(Clone)". The saved name then loads
 			// back through Resources.Load.
@@ -908,17 +898,13 @@ public class Manager : MonoBehaviour {
 			editMode = true;
 		}
 		
-		GameObject temp = GameObject.Find("CameraContainer");
-		CameraContainer temp2 = temp.GetComponent<CameraContainer>();
-		temp2.editorMode(editMode);
+		GameObject.Find("CameraContainer").GetComponent<CameraContainer>().editorMode(editMode);
 		
 		if (editPicker.activeInHierarchy == true){
 			editPicker.SetActive(false);
 		}else {
 			editPicker.SetActive(true);
-			GameObject temp3 = GameObject.Find("LayerNo");
-			Text temp4 = temp3.GetComponent<Text>();
-			temp4.text = layer.ToString();
+			GameObject.Find("LayerNo").GetComponent<Text>().text = layer.ToString();
 		}
 		
 		RefreshEditorEnter();
