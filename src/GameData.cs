@@ -215,8 +215,8 @@ public class GameData : MonoBehaviour
 
     void SaveData()
     {
-        JsonData jsonData = JsonMapper.ToJson(gD);
-        File.WriteAllText(filePath, jsonData.ToString());
+        string jsonString = JsonMapper.ToJson(gD);
+        File.WriteAllText(filePath, jsonString);
     }
 
   

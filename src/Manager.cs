@@ -109,7 +109,7 @@ public class Manager : MonoBehaviour {
 		}
 
 		//GA
-		GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Game Start",(float)i);
+		GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Game Start",i);
 
 	}
 	
@@ -180,7 +180,7 @@ public class Manager : MonoBehaviour {
 					
 					if (isEmpty == true){
 						editing = true;
-						editG = Instantiate((GameObject)Resources.Load(editSelected), new Vector3((int)x, layer, (int)y), Quaternion.identity) as GameObject;
+						editG = Instantiate((GameObject)Resources.Load(editSelected), new Vector3((int)x, layer, (int)y), Quaternion.identity);
 					}
 					
 				}
@@ -684,7 +684,7 @@ public class Manager : MonoBehaviour {
 				bObj.Add(new SaveBlock(lObj.ToArray()));
 				
 				string jsonString = JsonMapper.ToJson(bObj[0]);
-				File.WriteAllText(filePath,jsonString.ToString());
+				File.WriteAllText(filePath,jsonString);
 
 				//load
 				jsonString = File.ReadAllText(filePath);
@@ -711,7 +711,7 @@ public class Manager : MonoBehaviour {
 			}
 			
 			//load level items onto grid
-			GameObject temp = (GameObject)Instantiate((GameObject)Resources.Load(n), new Vector3((float)x, (float)y, (float)z), Quaternion.Euler(0, (float)r, 0));
+			GameObject temp = Instantiate((GameObject)Resources.Load(n), new Vector3((float)x, (float)y, (float)z), Quaternion.Euler(0, (float)r, 0));
 			temp.transform.localScale = new Vector3(xS, yS, zS);
 			Obj s = temp.GetComponent<Obj>();
 			// An object fills sizeX by sizeY cells from its x and z on layer y. For example, an
@@ -754,12 +754,12 @@ public class Manager : MonoBehaviour {
 			List<SaveChildObj> cObj = new List<SaveChildObj>();
 			// The name is cut to four characters, which drops "(Clone)". The saved name then loads
 			// back through Resources.Load.
-			lObj.Add(new SaveObj((temp[i].name).Substring(0,4), (float)temp[i].transform.position.x, (float)temp[i].transform.position.y, (float)temp[i].transform.position.z, temp[i].transform.eulerAngles.y, (float)temp[i].transform.localScale.x, (float)temp[i].transform.localScale.y, (float)temp[i].transform.localScale.z, cObj));
+			lObj.Add(new SaveObj((temp[i].name).Substring(0,4), temp[i].transform.position.x, temp[i].transform.position.y, temp[i].transform.position.z, temp[i].transform.eulerAngles.y, temp[i].transform.localScale.x, temp[i].transform.localScale.y, temp[i].transform.localScale.z, cObj));
 		}
 		bObj.Add(new SaveBlock(lObj.ToArray()));
 		
 		string jsonString = JsonMapper.ToJson(bObj[0]);
-		File.WriteAllText(filePath,jsonString.ToString());
+		File.WriteAllText(filePath,jsonString);
 		
 	}
 	

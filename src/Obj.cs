@@ -135,7 +135,7 @@ public class Obj : MonoBehaviour {
 		if (crumbleActive == false) {
 			if (crumble == true) {
 				if (crumbleYPos < crumbleDest + 0.01f && crumbleYPos > crumbleDest - 0.01f) {
-					crumbleDest = (float)(Random.Range(0, 10)-5)*0.01f;
+					crumbleDest = (Random.Range(0, 10)-5)*0.01f;
 				}
 				if (crumbleYPos < crumbleDest && crumbleYSpd < 0.0025f) {
 					crumbleYSpd += 0.01f*Time.deltaTime;

@@ -22,7 +22,7 @@ public class Scroller : MonoBehaviour {
 				if (currentLevel <= levelMax) {
 					GameObject LevelBtnObj = Instantiate (Resources.Load ("LevelBtn"), new Vector3 (0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
 					LevelBtnObj.transform.SetParent (transform, false);
-					LevelBtnObj.transform.localPosition = new Vector3 ((float)xPos, (float)yPos, 0.0f);
+					LevelBtnObj.transform.localPosition = new Vector3 (xPos, yPos, 0.0f);
 					LevelBtnObj.SendMessage ("SetLevel", currentLevel);
 					if (currentLevel == levelPassed + 1) {
 						LevelBtnObj.SendMessage ("SetAvailable");
