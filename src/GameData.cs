@@ -14,7 +14,6 @@ public class GameData : MonoBehaviour
     string filePath;
     public string GPGSId;
     public GD gD = null;
-    static System.Action<bool> fg;
     void Start()
     {
         DontDestroyOnLoad(gameObject);
